@@ -31,6 +31,8 @@ public class MinigameManager : MonoBehaviour
     {
         if (currentMinigamePanel != null)
             Destroy(currentMinigamePanel);
+        // Destroy takes effect only at the end of the frame, so the reference is cleared here.
+        currentMinigamePanel = null;
 
         for (int i = 0; i < minigameDataList.Count; i++)
         {
@@ -50,8 +52,7 @@ public class MinigameManager : MonoBehaviour
             }
         }
 
-        // Guards the no-match case; after a destroyed earlier panel this reference still tests as
-        // null under Unity's overloaded equality.
+        // Guards the no-match case.
         if (currentMinigamePanel == null) return;
 
         playerController.StartMinigamePlayerSetup();

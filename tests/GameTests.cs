@@ -184,4 +184,17 @@ public class GameTests
         scene.Hold(10, KeyCode.RightArrow);
         Assert.True(scene.player.position.x > 0.1f);
     }
+
+    [Fact]
+    public void AMinigameNameThatMatchesNothingLeavesThePlayerWalking()
+    {
+        WalkTo(KeyCode.RightArrow, "Mandrake 1");
+        Press(KeyCode.E);
+        Pull();
+        MinigameManager.Instance.StartMinigame("No Such Minigame");
+
+        scene.Hold(10, KeyCode.LeftArrow);
+        Assert.True(scene.player.position.x < 2.9f);
+        Assert.Equal("hidden", Show("minigame"));
+    }
 }
