@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
     public enum Ease { OutQuad, OutCirc }
 
-    public enum ShakeRandomnessMode { Full, Harmonic }
+    public enum ShakeRandomnessMode { Harmonic }
 
     public class Tween
     {

@@ -288,7 +288,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, A, D, E, I, J, K, L, O, P, S, U, W, UpArrow, DownArrow, LeftArrow, RightArrow }
+    public enum KeyCode { A, D, E, I, J, K, L, O, P, S, U, W, UpArrow, DownArrow, LeftArrow, RightArrow }
 
     /// <summary>
     /// The keys that the host says are held this frame; a key is down on the frame it starts being held.
@@ -313,7 +313,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => 1f / 60;
-        public static float time { get; internal set; }
+        internal static float time;
     }
 
     public static class Random

@@ -9,8 +9,7 @@ namespace UnityEngine.UI
 
     public class Slider : Behaviour
     {
-        public float maxValue = 1;
-        public float value;
+        public float maxValue, value;
     }
 }
 
