@@ -1,5 +1,5 @@
 // Small working replacement of DOTween (DG.Tweening), with only the tweens that the game's scripts
-// start: each moves its value from where it was to the end over its duration with its ease,
+// start: each moves its value from where it was to the end over its duration, eased if an ease is set,
 // advanced once a frame by the engine stand-in's clock.
 using System;
 using System.Collections.Generic;
@@ -7,14 +7,14 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { OutQuad, OutCirc }
+    public enum Ease { OutCirc }
 
     public enum ShakeRandomnessMode { Harmonic }
 
     public class Tween
     {
         internal float duration, elapsed;
-        internal Ease ease = Ease.OutQuad;
+        internal Ease? ease;
         internal Action<float> apply;
 
         public Tween SetEase(Ease ease)
@@ -50,7 +50,7 @@ namespace DG.Tweening
             {
                 tween.elapsed += deltaTime;
                 float k = Math.Min(1, tween.elapsed / tween.duration);
-                tween.apply(tween.ease == Ease.OutCirc ? MathF.Sqrt(1 - (k - 1) * (k - 1)) : k * (2 - k));
+                tween.apply(tween.ease == Ease.OutCirc ? MathF.Sqrt(1 - (k - 1) * (k - 1)) : k);
                 if (k >= 1) tweens.Remove(tween);
             }
         }
